@@ -608,6 +608,7 @@ public class CustomGameHolder : MonoBehaviour {
 			}
 			
 			currentCard.RenameAndUpdateSave(currentGame.gameName, newName);
+			currentGame.isDirty = true;
 		}
 
 		currentCard.cardDescription = singleCardEditor.transform.Find("CardDescription").GetComponent<UIInput>().value;

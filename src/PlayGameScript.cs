@@ -101,6 +101,10 @@ public class PlayGameScript : MonoBehaviour
 		//Banner
 		this.bannerViewBottom = new GoogleMobileAds.Api.BannerView ("YOUR_BANNER_AD_UNIT_ID", GoogleMobileAds.Api.AdSize.Banner, GoogleMobileAds.Api.AdPosition.Bottom);
 		this.bannerViewTop = new GoogleMobileAds.Api.BannerView ("YOUR_BANNER_AD_UNIT_ID", GoogleMobileAds.Api.AdSize.Banner, GoogleMobileAds.Api.AdPosition.Top);
+		this.bannerViewBottom.AdLoaded += onBannerViewAdLoaded;
+		this.bannerViewBottom.AdFailedToLoad += onBannerViewAdFailedToLoad;
+		this.bannerViewTop.AdLoaded += onBannerViewAdLoaded;
+		this.bannerViewTop.AdFailedToLoad += onBannerViewAdFailedToLoad;
 
 		// Interstitial demand
 		interstitial = new GoogleMobileAds.Api.InterstitialAd ("YOUR_INTERSTITIAL_AD_UNIT_ID");
@@ -493,11 +497,11 @@ public class PlayGameScript : MonoBehaviour
 	public void showPreviousRoundDescription ()
 	{
 		currentDescriptionIndex--;
-		// Clamped at 0 so stepping back from the first line cannot index -1. Unlike the next-step
-		// method, it does not refresh the Next/Finished buttons.
+		// Clamped at 0 so stepping back from the first line cannot index -1.
 		currentDescriptionIndex = currentDescriptionIndex < 0 ? 0 : currentDescriptionIndex;
 		string value = descriptionsForCycleInCurrentRound [currentDescriptionIndex];
 		guiRoundDescriptions.transform.Find ("Description").GetComponent<UILabel> ().text = value;
+		this.setNextButtonToFinish ();
 	}
 
 	public void showNextRoundDescription ()
