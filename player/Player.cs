@@ -188,7 +188,7 @@ public class Player
 		{
 			return;
 		}
-		text.Append(new string(' ', depth * 2)).Append(go.name);
+		text.Append(new string(' ', depth * 2)).Append(go.name).Append(go.activeInHierarchy ? "" : " (hidden)");
 		foreach (Component component in go.GetComponents<Component>())
 		{
 			switch (component)
