@@ -43,7 +43,14 @@ public abstract class SceneTest : IDisposable
 		}
 	}
 
-	protected static GameObject Obj(string name) => Player.Find(name);
+	/// <summary>
+	/// An object by name, or by a path from a named object: "Balance/Label".
+	/// </summary>
+	protected static GameObject Obj(string path)
+	{
+		string[] names = path.Split('/');
+		return names.Skip(1).Aggregate(Player.Find(names[0]).transform, (d, n) => d.Find(n)).gameObject;
+	}
 
 	protected static string Text(string name) => Obj(name).GetComponent<UILabel>().text;
 
