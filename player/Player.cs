@@ -76,13 +76,9 @@ public class Player
 					break;
 			}
 		}
-		catch (TargetInvocationException e)
+		catch (Exception e)
 		{
-			Console.WriteLine("Exception: " + e.InnerException);
-		}
-		catch (Exception e) when (e is ArgumentException || e is FormatException || e is NullReferenceException || e is InvalidOperationException)
-		{
-			Console.WriteLine("Cannot do that: " + e.Message);
+			Console.WriteLine("Exception: " + (e is TargetInvocationException ? e.InnerException : e));
 		}
 		EngineLoop.Frame(FrameTime);
 		return !EngineLoop.quitRequested;

@@ -22,6 +22,8 @@ public class EditorTests : SceneTest
 		Run("call CustomGameHolder updateEditConfig");
 		Assert.Equal(new[] { "New Players WolfnightSGH", "WolfnightSGH" }, Tiles("AllGamesGrid"));
 		Assert.Equal("Wolfnight", Obj("WolfnightSGH").GetComponentInChildren<UILabel>().text);
+		Run("call CustomGameHolder guiRemoveAllSingleGames");
+		Assert.Empty(Tiles("AllGamesGrid"));
 	}
 
 	[Fact]
@@ -216,5 +218,6 @@ public class EditorTests : SceneTest
 		Assert.False(scene.fileBrowser.allowWindowDrag);
 		Run("cancel", "call CustomGameHolder setAndroidResolution");
 		Assert.False(scene.editor.isFileBrowserOpen());
+		Assert.Equal((1920, 1080), (scene.fileBrowser.originalWidth, scene.fileBrowser.originalHeight));
 	}
 }

@@ -165,7 +165,9 @@ public class PlayTests : SceneTest
 		Play("Wolfnight", deck);
 		Run("call PlayGameScript startGame", "call PlayGameScript firstRoundCleanup", "call PlayGameScript openPlayExtrasMenu");
 		Assert.True(Shown("PlayExtras") && !Shown("PlayStatus"));
-		Run("call PlayGameScript closePlayExtrasMenu", "call PlayGameScript openPlayExtrasMenu", "call PlayGameScript openDeadMenuManually",
+		Run("call PlayGameScript closePlayExtrasMenu");
+		Assert.True(Shown("PlayStatus") && !Shown("PlayExtras"));
+		Run("call PlayGameScript openPlayExtrasMenu", "call PlayGameScript openDeadMenuManually",
 			"call PlayGameScript deadPlayerSelectClicked Hunter10SCS", "call PlayGameScript closeResurrectMenu");
 		Assert.Equal("5", Text("ActivePlayers/Number"));
 		Run("call PlayGameScript openPlayExtrasMenu", "call PlayGameScript openResurrectMenu");

@@ -77,7 +77,7 @@ public abstract class SceneTest : IDisposable
 	protected string[] NightLines()
 	{
 		string[] lines = { Text("Description") };
-		while (scene.play.isAnyRoundInstructionStillAvailable())
+		for (int i = 0; i < 30 && scene.play.isAnyRoundInstructionStillAvailable(); i++)
 		{
 			Run("call PlayGameScript showNextRoundDescription");
 			lines = lines.Append(Text("Description")).ToArray();

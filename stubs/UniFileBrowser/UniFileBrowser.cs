@@ -18,8 +18,8 @@ public class UniFileBrowser : MonoBehaviour
 	public Vector2 windowSize;
 	Action<string> openCallback;
 	Action closeCallback;
-	int originalWidth;
-	int originalHeight;
+	public int originalWidth;
+	public int originalHeight;
 
 	void Awake()
 	{
