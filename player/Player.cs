@@ -172,8 +172,8 @@ public class Player
 		UniFileBrowser browser = UniFileBrowser.use;
 		if (browser != null && browser.FileWindowOpen())
 		{
-			text.AppendLine(browser.folderWindow ? "[folder window open" : "[file window open (" + string.Join(", ", browser.extensions) + ")");
-			text.Append(browser.windowSize.x + "x" + browser.windowSize.y + "]").AppendLine();
+			string kind = browser.folderWindow ? "folder window" : "file window (" + string.Join(", ", browser.extensions) + ")";
+			text.AppendLine("[" + kind + " open, " + browser.windowSize.x + "x" + browser.windowSize.y + "]");
 		}
 		return text.ToString();
 	}

@@ -78,7 +78,7 @@ namespace UnityEngine
 		/// </summary>
 		public static Object Load(string path)
 		{
-			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".bytes");
+			string file = Path.Combine(Path.GetDirectoryName(typeof(Resources).Assembly.Location), "Resources", path + ".bytes");
 			return File.Exists(file) ? new TextAsset { name = path, bytes = File.ReadAllBytes(file) } : null;
 		}
 	}

@@ -160,8 +160,6 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles => rotation.eulerAngles;
 
-		public int childCount => children.Count;
-
 		public Transform parent
 		{
 			get => parentTransform;
@@ -176,8 +174,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public Transform GetChild(int index) => children[index];
 
 		public Transform Find(string childName) => children.FirstOrDefault(d => d.gameObject.name == childName);
 
