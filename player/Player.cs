@@ -97,18 +97,9 @@ public class Player
 		return !open;
 	}
 
-	static IEnumerable<GameObject> Walk(GameObject go, bool inactiveToo)
-	{
-		if (!inactiveToo && !go.activeSelf)
-		{
-			return Enumerable.Empty<GameObject>();
-		}
-		return new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(d => Walk(d.gameObject, inactiveToo)));
-	}
-
 	static IEnumerable<GameObject> AllObjects(bool inactiveToo)
 	{
-		return EngineLoop.Roots.ToList().SelectMany(d => Walk(d, inactiveToo));
+		return EngineLoop.Roots.ToList().SelectMany(d => EngineLoop.Components<Transform>(d, inactiveToo)).Select(d => d.gameObject);
 	}
 
 	/// <summary>

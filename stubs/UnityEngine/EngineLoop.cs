@@ -48,7 +48,7 @@ namespace UnityEngine
 		public static void Frame(float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
-			List<MonoBehaviour> behaviours = roots.ToList().SelectMany(d => ActiveComponents<MonoBehaviour>(d)).ToList();
+			List<MonoBehaviour> behaviours = roots.ToList().SelectMany(d => Components<MonoBehaviour>(d)).ToList();
 			foreach (MonoBehaviour behaviour in behaviours.Where(d => d.enabled && !d.started).ToList())
 			{
 				behaviour.started = true;
@@ -68,7 +68,7 @@ namespace UnityEngine
 			{
 				go.transform.parent = null;
 				roots.Remove(go);
-				foreach (MonoBehaviour behaviour in go.GetComponentsInTree())
+				foreach (MonoBehaviour behaviour in Components<MonoBehaviour>(go, true))
 				{
 					Send(behaviour, "OnDestroy");
 				}
@@ -82,11 +82,11 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The components of type T on the active objects under root, depth first.
+		/// The components of type T on the objects under root, depth first: the active objects only, or all.
 		/// </summary>
-		public static IEnumerable<T> ActiveComponents<T>(GameObject root) where T : class
+		public static IEnumerable<T> Components<T>(GameObject root, bool inactiveToo = false) where T : class
 		{
-			if (!root.activeSelf)
+			if (!inactiveToo && !root.activeSelf)
 			{
 				yield break;
 			}
@@ -96,16 +96,11 @@ namespace UnityEngine
 			}
 			foreach (Transform child in root.transform)
 			{
-				foreach (T component in ActiveComponents<T>(child.gameObject))
+				foreach (T component in Components<T>(child.gameObject, inactiveToo))
 				{
 					yield return component;
 				}
 			}
-		}
-
-		static IEnumerable<MonoBehaviour> GetComponentsInTree(this GameObject go)
-		{
-			return go.components.OfType<MonoBehaviour>().Concat(go.transform.Cast<Transform>().SelectMany(d => d.gameObject.GetComponentsInTree()));
 		}
 
 		internal static void Enable(GameObject go, Component only = null)
@@ -119,7 +114,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			foreach (MonoBehaviour behaviour in ActiveComponents<MonoBehaviour>(go).Where(d => only == null || d == only).ToList())
+			foreach (MonoBehaviour behaviour in Components<MonoBehaviour>(go).Where(d => only == null || d == only).ToList())
 			{
 				if (!behaviour.awoken)
 				{

@@ -151,7 +151,7 @@ namespace UnityEngine
 			}
 			Array.Fill(target.pixels, backgroundColor);
 			Transform root = transform.parent ?? transform;
-			foreach (UITexture widget in EngineLoop.ActiveComponents<UITexture>(root.gameObject))
+			foreach (UITexture widget in EngineLoop.Components<UITexture>(root.gameObject))
 			{
 				if (widget.mainTexture is Texture source && source.width > 0 && source.height > 0)
 				{
