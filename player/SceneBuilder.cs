@@ -127,7 +127,7 @@ public class SceneBuilder
 		storeManage.storeReference = Add<StoreCreationWork>(ui, "Store");
 		themeSwitch.dayTheme = Add(ui, "DayTheme");
 		themeSwitch.nightTheme = Add(ui, "NightTheme", false);
-		Add<ActivateAndStopAfterAWhile>(ui, "Notice").gameObject.AddComponent<UILabel>().text = "Welcome to Wolfnight!";
+		Add<ActivateAndStopAfterAWhile>(ui, "Notice").gameObject.AddComponent<UILabel>().text = "Welcome, game master!";
 
 		// the deck editor
 		Transform editorScreen = Add(ui, "Editor").transform;
@@ -162,7 +162,7 @@ public class SceneBuilder
 		cardPicture.customGameHolder = editor;
 		editor.singleCardEditor = cardEditor;
 		editor.screenshotDisableObjects = new[] { Add(cardEditor.transform, "Buttons") };
-		editor.pridelorLogo = Label(cards, "ExportLogo", "Made with Wolfnight").gameObject;
+		editor.pridelorLogo = Label(cards, "ExportLogo", "Made with the werewolf game master").gameObject;
 		editor.pridelorLogo.SetActive(false);
 
 		editor.singleGameHolderPrefab = Tile<GameClassUnityHolder>("GameTile", false);

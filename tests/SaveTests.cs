@@ -8,7 +8,7 @@ using Xunit;
 
 public class SaveTests : IDisposable
 {
-	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "wolfnight-test-" + Guid.NewGuid().ToString("N"));
+	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "werewolf-game-master-test-" + Guid.NewGuid().ToString("N"));
 
 	public SaveTests()
 	{

@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
-	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "wolfnight-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "werewolf-game-master-test-" + Guid.NewGuid().ToString("N"));
 	protected readonly StringWriter output = new StringWriter();
 	protected readonly Player player = new Player();
 	protected SceneBuilder scene;

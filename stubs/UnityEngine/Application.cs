@@ -14,7 +14,7 @@ namespace UnityEngine
 				string path = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
 				if (string.IsNullOrEmpty(path))
 				{
-					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Wolfnight");
+					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WerewolfGameMaster");
 				}
 				Directory.CreateDirectory(path);
 				return path;
