@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -147,6 +148,7 @@ public class Player
 		if (type == typeof(GameObject)) return Find(arg);
 		if (type == typeof(bool)) return bool.Parse(arg);
 		if (type == typeof(int)) return int.Parse(arg);
+		if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
 		return arg;
 	}
 
@@ -176,6 +178,17 @@ public class Player
 			return;
 		}
 		text.Append(new string(' ', depth * 2)).Append(go.name).Append(go.activeInHierarchy ? "" : " (hidden)");
+		Vector3 at = go.transform.localPosition;
+		if (at.x != 0 || at.y != 0 || at.z != 0)
+		{
+			text.Append(FormattableString.Invariant($" at=({at.x:0.#}, {at.y:0.#}, {at.z:0.#})"));
+		}
+		float angle = go.transform.eulerAngles.z;
+		angle = angle > 180 ? angle - 360 : angle;
+		if (Math.Round(angle, 1) != 0)
+		{
+			text.Append(FormattableString.Invariant($" angle={angle:0.0}"));
+		}
 		foreach (Component component in go.GetComponents<Component>())
 		{
 			switch (component)
