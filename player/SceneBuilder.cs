@@ -148,6 +148,9 @@ public class SceneBuilder
 		Transform cards = cardRoot.transform;
 		Camera screenshotCamera = Add<Camera>(cards, "ScreenshotCamera");
 		screenshotCamera.depth = 5;
+		// The card image export finds the card's edges by a change in red from this background; pictures are read
+		// as 8-bit values, so a red between two 8-bit steps is never matched by any card.
+		screenshotCamera.backgroundColor = new Color(0.5f / 255f, 0, 0);
 		screenshotCamera.gameObject.AddComponent<UICamera>();
 		GameObject cardEditor = Add(cards, "CardEditor", false);
 		Input(cardEditor.transform, "CardTitle");
