@@ -232,9 +232,8 @@ public class CustomGameHolder : MonoBehaviour {
 
 		// bottom left corner
 		Color x = screenShot.GetPixel(trimX, trimY);
-		// If no pixel on this row differs in red, trimX runs past the image width and the loop has
-		// no other stop.
-		while (x.r == colorCheck.r) {
+		// The scan stops at the right margin; a row with no change in red is handled below.
+		while (x.r == colorCheck.r && trimX < screenShot.width - 20) {
 			trimX++;
 			x = screenShot.GetPixel(trimX, trimY);
 		}
@@ -242,9 +241,14 @@ public class CustomGameHolder : MonoBehaviour {
 		// bottom right corner
 		int trimXEnd = screenShot.width - 20;
 		x = screenShot.GetPixel(trimXEnd, trimY);
-		while (x.r == colorCheck.r) {
+		while (x.r == colorCheck.r && trimXEnd > trimX) {
 			trimXEnd--;
 			x = screenShot.GetPixel(trimXEnd, trimY);
+		}
+		// No edge on the row: the card cannot be found, so nothing is trimmed from the sides.
+		if (trimXEnd <= trimX) {
+			trimX = 0;
+			trimXEnd = screenShot.width;
 		}
 
 		float trimXEndPerc = 0.00896861f;
@@ -261,6 +265,8 @@ public class CustomGameHolder : MonoBehaviour {
 		desiredImage.Apply();
 		byte[] bytes = desiredImage.EncodeToPNG();
 		File.WriteAllBytes(filename, bytes);
+		Destroy(screenShot);
+		Destroy(desiredImage);
 	}
 
 	void resumeCardImages() {

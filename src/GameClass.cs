@@ -274,11 +274,12 @@ public class GameClass
 		} catch (UnityException)
 		{
 			error = true;	
-		}
-
-		if (loadStraightAway == true)
+		} finally
 		{
-			reader.Dispose ();
+			if (loadStraightAway == true)
+			{
+				reader.Dispose ();
+			}
 		}
 		
 		loadedSuccessfully = !error;

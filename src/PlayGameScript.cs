@@ -148,6 +148,9 @@ public class PlayGameScript : MonoBehaviour
 		if (this.bannerViewTop != null) {
 			this.bannerViewTop.Destroy ();
 		}
+		if (this.interstitial != null) {
+			this.interstitial.Destroy ();
+		}
 	}
 
 	private void onBannerViewAdLoaded (object sender, EventArgs e)

@@ -203,6 +203,14 @@ public class EditorTests : SceneTest
 		Assert.Equal(Color.red, seer.GetPixel(0, 0));
 		Assert.Equal(Color.red, seer.GetPixel(712, 1068));
 		Assert.Equal(0.9f, villager.GetPixel(0, 0).r, 2);
+		// A card whose red matches the background all along the scanned row has no edge to find: it is not trimmed sideways.
+		scene.editor.screenshotCamera.backgroundColor = Color.red;
+		Run("call CustomGameHolder exportCardImages", "pick \"" + folder + "\"", "frames 50");
+		Assert.False(Shown("ExportBlocker"));
+		seer = Png(Path.Combine(folder, "Seer.png"));
+		villager = Png(Path.Combine(folder, "Villager.png"));
+		Assert.Equal((1903, 1069), (seer.width, seer.height));
+		Assert.Equal((764, 1069), (villager.width, villager.height));
 	}
 
 	[Fact]

@@ -96,6 +96,7 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request) => client.LoadAd(request);
 		public bool IsLoaded() => client.IsLoaded();
 		public void Show() => client.ShowInterstitial();
+		public void Destroy() => client.DestroyInterstitial();
 
 		void IAdListener.FireAdLoaded()
 		{
@@ -129,6 +130,7 @@ namespace GoogleMobileAds.Common
 		void LoadAd(Api.AdRequest request);
 		bool IsLoaded();
 		void ShowInterstitial();
+		void DestroyInterstitial();
 	}
 }
 
@@ -213,6 +215,11 @@ namespace GoogleMobileAds.Android
 				Debug.Log("Showing a blank placeholder interstitial (" + adUnitId + ")");
 				listener.FireAdClosed();
 			}
+		}
+
+		public void DestroyInterstitial()
+		{
+			loaded = false;
 		}
 	}
 }
