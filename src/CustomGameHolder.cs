@@ -69,11 +69,11 @@ public class CustomGameHolder : MonoBehaviour {
         // if the globals file does not exist then we have never ran this thing before so we need to write the defaults
 		if (!File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "globals")))
 		{
-			foreach (string currentGame in defaultResources)
+			foreach (string resourceName in defaultResources)
 			{
-				TextAsset loadedFile = Resources.Load(currentGame) as TextAsset;
+				TextAsset loadedFile = Resources.Load(resourceName) as TextAsset;
 
-				File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, currentGame.Replace(".bytes", String.Empty)), loadedFile.bytes);
+				File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, resourceName.Replace(".bytes", String.Empty)), loadedFile.bytes);
 			}
 		}
 
@@ -231,19 +231,19 @@ public class CustomGameHolder : MonoBehaviour {
 		Color colorCheck = screenShot.GetPixel(20, 20);
 
 		// bottom left corner
-		Color x = screenShot.GetPixel(trimX, trimY);
+		Color pixel = screenShot.GetPixel(trimX, trimY);
 		// The scan stops at the right margin; a row with no change in red is handled below.
-		while (x.r == colorCheck.r && trimX < screenShot.width - 20) {
+		while (pixel.r == colorCheck.r && trimX < screenShot.width - 20) {
 			trimX++;
-			x = screenShot.GetPixel(trimX, trimY);
+			pixel = screenShot.GetPixel(trimX, trimY);
 		}
 
 		// bottom right corner
 		int trimXEnd = screenShot.width - 20;
-		x = screenShot.GetPixel(trimXEnd, trimY);
-		while (x.r == colorCheck.r && trimXEnd > trimX) {
+		pixel = screenShot.GetPixel(trimXEnd, trimY);
+		while (pixel.r == colorCheck.r && trimXEnd > trimX) {
 			trimXEnd--;
-			x = screenShot.GetPixel(trimXEnd, trimY);
+			pixel = screenShot.GetPixel(trimXEnd, trimY);
 		}
 		// No edge on the row: the card cannot be found, so nothing is trimmed from the sides.
 		if (trimXEnd <= trimX) {
@@ -951,8 +951,8 @@ public class CustomGameHolder : MonoBehaviour {
 
 	void OpenFile(string pathToFile) {
 		// The file name part is found with '/' only.
-		int backslash = pathToFile.LastIndexOf(pathChar);
-		string fileName = "You selected file: " + pathToFile.Substring(backslash + 1, pathToFile.Length - backslash - 1);
+		int lastSlash = pathToFile.LastIndexOf(pathChar);
+		string fileName = "You selected file: " + pathToFile.Substring(lastSlash + 1, pathToFile.Length - lastSlash - 1);
 
 		if (openFileCallBack != null) {
 			openFileCallBack(pathToFile);
@@ -968,8 +968,8 @@ public class CustomGameHolder : MonoBehaviour {
 		// A null or empty path means the folder choice was cancelled. In that case the pending
 		// callback is neither called nor cleared, but input is still restored.
 		if (!String.IsNullOrEmpty(pathToFolder)) {
-			int backslash = pathToFolder.LastIndexOf (pathChar);
-			string folderName = "Selected folder: " + pathToFolder.Substring (backslash + 1, pathToFolder.Length - backslash - 1);
+			int lastSlash = pathToFolder.LastIndexOf (pathChar);
+			string folderName = "Selected folder: " + pathToFolder.Substring (lastSlash + 1, pathToFolder.Length - lastSlash - 1);
 
 			if (openFolderCallBack != null) {
 				openFolderCallBack (pathToFolder);

@@ -104,9 +104,9 @@ public class GameClass
 	{
 		Regex rgx = new Regex ("[^a-zA-Z0-9 -]");
 
-		var gameName2 = rgx.Replace (gameName, string.Empty) + ".vlw";
+		var fileName = rgx.Replace (gameName, string.Empty) + ".vlw";
 
-		var filePath = Path.Combine (saveDirectory, gameName2);
+		var filePath = Path.Combine (saveDirectory, fileName);
 		var settings = new ES2Settings (filePath);
 		settings.encrypt = true;
 		settings.encryptionPassword = eString;

@@ -45,7 +45,7 @@ public class PlayGameScript : MonoBehaviour
 	private bool isNight = true;
 	private bool isResurrectingPlayers;
 	private string initialDescriptionValue = string.Empty;
-	private RealRandom r = new RealRandom();
+	private RealRandom random = new RealRandom();
 
 	//Ad stuff
 
@@ -66,10 +66,10 @@ public class PlayGameScript : MonoBehaviour
 		//Initialize basic properties
 		currentSelectedCards = new List<CardClass> ();
 		currentDistributionCards = new List<CardClass> ();
-		UILabel personSelectTitle = guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
+		UILabel initialDescriptionLabel = guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
 		// The person-select help text is saved so depopulatePlayerSelect can put it back after
 		// setupCardDescription blanks it.
-		this.initialDescriptionValue = personSelectTitle.text;
+		this.initialDescriptionValue = initialDescriptionLabel.text;
 			
 		//Get backup person select
 		if ((double)UnityEngine.Screen.width / (double)UnityEngine.Screen.height <= (double)4 / (double)3) {
@@ -300,7 +300,7 @@ public class PlayGameScript : MonoBehaviour
 			n--;
 			// Next(n + 1) must include n itself, letting a card stay where it is; Next(n) would
 			// bias the shuffle.
-			int k = r.Next (n + 1);
+			int k = random.Next (n + 1);
 			CardClass value = currentDistributionCards [k];
 			currentDistributionCards [k] = currentDistributionCards [n];
 			currentDistributionCards [n] = value;
@@ -781,11 +781,11 @@ public class PlayGameScript : MonoBehaviour
 		} else if (neutralRandomizer > 0) {
 			for (int i = 0; i < neutralRandomizer; i++) {
 				//Also ensure not dupes
-				int addIndex = r.Next (randomableCards.Count);
+				int addIndex = random.Next (randomableCards.Count);
 				// Redraw until the uniqueID is not already chosen. This ends because this branch
 				// only runs when there are more non-staple cards than picks needed.
 				while (chosen.Any (d => d.uniqueID == randomableCards [addIndex].uniqueID)) {
-					addIndex = r.Next (randomableCards.Count);
+					addIndex = random.Next (randomableCards.Count);
 				}
 				chosen.Add (randomableCards [addIndex]);
 				randomizerRemaining--;
@@ -910,10 +910,10 @@ public class PlayGameScript : MonoBehaviour
 	private void addPlayer (CardClass card)
 	{
 		//Get number for multi-mod
-		int cosmicMatchesExisting = currentSelectedCards.Where (d => d.uniqueID == card.uniqueID).Count ();
-		if (cosmicMatchesExisting > 0) {
+		int matchesExisting = currentSelectedCards.Where (d => d.uniqueID == card.uniqueID).Count ();
+		if (matchesExisting > 0) {
 			//change quantity on summary view
-			updateSummaryGridItem (card, cosmicMatchesExisting + 1);
+			updateSummaryGridItem (card, matchesExisting + 1);
 		} else {
 			//Create it, already 1 that is created and already added to selectedcards
 			GameObject objToAdd = NGUICustomHelpers.NGUIAddToGrid (cardConfirmGridObject, confCardSelectorPrefab);
@@ -951,12 +951,12 @@ public class PlayGameScript : MonoBehaviour
 	{
 		//If current card > 1, reduce modifier and change text of other thing
 		//Get number for multi-mod
-		int cosmicMatchesExisting = currentSelectedCards.Where (d => d.uniqueID == card.uniqueID).Count ();
-		if (cosmicMatchesExisting > 0) {
+		int matchesExisting = currentSelectedCards.Where (d => d.uniqueID == card.uniqueID).Count ();
+		if (matchesExisting > 0) {
 			//change quantity on summary view
 			CardClass slateForRemoval = currentSelectedCards.First (d => d.uniqueID == card.uniqueID);
 			currentSelectedCards.Remove (slateForRemoval);
-			updateSummaryGridItem (card, cosmicMatchesExisting - 1);
+			updateSummaryGridItem (card, matchesExisting - 1);
 			updatePlayerNumberLabel ();
 		}
 	}
@@ -1104,8 +1104,8 @@ public class PlayGameScript : MonoBehaviour
 			if (cardClassHolder != null) {			
 				CardClass classToFind = currentGame.cards.FirstOrDefault (d => d.uniqueID == cardClassHolder.uniqueID);
 				if (classToFind != null) {
-					UILabel card = guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
-					card.text = string.Empty;
+					UILabel initialDescriptionLabel = guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
+					initialDescriptionLabel.text = string.Empty;
 					UILabel titleLabel = guiPersonSelect.transform.Find ("DescriptionTitle").GetComponent<UILabel> ();
 					titleLabel.text = classToFind.cardName + " - Value: " + classToFind.value;
 					UILabel descriptionLabel = guiPersonSelect.transform.Find ("Description").GetComponent<UILabel> ();
@@ -1149,8 +1149,8 @@ public class PlayGameScript : MonoBehaviour
 		if (!isEnabled) {
 			guiPersonSelect.SetActive (true);
 		}
-		UILabel card = this.guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
-		card.text = this.initialDescriptionValue;
+		UILabel initialDescriptionLabel = this.guiPersonSelect.transform.Find ("InitialDescription").GetComponent<UILabel> ();
+		initialDescriptionLabel.text = this.initialDescriptionValue;
 		UILabel descriptionLabel = guiPersonSelect.transform.Find ("Description").GetComponent<UILabel> ();
 		descriptionLabel.text = string.Empty;
 		UILabel titleLabel = guiPersonSelect.transform.Find ("DescriptionTitle").GetComponent<UILabel> ();
