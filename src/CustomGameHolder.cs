@@ -900,9 +900,7 @@ public class CustomGameHolder : MonoBehaviour {
 	}
 
 	public bool isFileBrowserOpen() {
-		bool open = UniFileBrowser.use.FileWindowOpen();
-		
-		return open;
+		return UniFileBrowser.use.FileWindowOpen();
 	}
 
 	public void openFileBrowser(FileCallBack openFinish = null, FileCallBack closeFinish = null, String[] acceptedFiles = null) {

@@ -72,7 +72,7 @@ public class PlayGameScript : MonoBehaviour
 		this.initialDescriptionValue = initialDescriptionLabel.text;
 			
 		//Get backup person select
-		if ((double)UnityEngine.Screen.width / (double)UnityEngine.Screen.height <= (double)4 / (double)3) {
+		if ((double)Screen.width / Screen.height <= 4.0 / 3.0) {
 			bool isSelfActive = gameObject.activeSelf;
 			// Transform.Find on children still works while inactive, but the object is briefly
 			// turned on here and then restored to how it was.
@@ -502,8 +502,7 @@ public class PlayGameScript : MonoBehaviour
 		currentDescriptionIndex--;
 		// Clamped at 0 so stepping back from the first line cannot index -1.
 		currentDescriptionIndex = currentDescriptionIndex < 0 ? 0 : currentDescriptionIndex;
-		string value = descriptionsForCycleInCurrentRound [currentDescriptionIndex];
-		guiRoundDescriptions.transform.Find ("Description").GetComponent<UILabel> ().text = value;
+		guiRoundDescriptions.transform.Find ("Description").GetComponent<UILabel> ().text = descriptionsForCycleInCurrentRound [currentDescriptionIndex];
 		this.setNextButtonToFinish ();
 	}
 
@@ -512,8 +511,7 @@ public class PlayGameScript : MonoBehaviour
 		// There is no upper bound here. Callers should check isAnyRoundInstructionStillAvailable
 		// first or the list index throws.
 		currentDescriptionIndex++;
-		string value = descriptionsForCycleInCurrentRound [currentDescriptionIndex];
-		guiRoundDescriptions.transform.Find ("Description").GetComponent<UILabel> ().text = value;
+		guiRoundDescriptions.transform.Find ("Description").GetComponent<UILabel> ().text = descriptionsForCycleInCurrentRound [currentDescriptionIndex];
 		this.setNextButtonToFinish ();
 	}
 
@@ -816,7 +814,7 @@ public class PlayGameScript : MonoBehaviour
 					// same sign as the goal, so a card never pushes the total further across zero.
 					// Example: with goal -2, a staple of 1 is skipped even though it is only 3
 					// away.
-					if (Math.Sign (goalCount) == Math.Sign (0) || Math.Sign (goalCount) == Math.Sign (staplesavailable [i].value)) {
+					if (Math.Sign (goalCount) == 0 || Math.Sign (goalCount) == Math.Sign (staplesavailable [i].value)) {
 						lastCheck = staplesavailable [i];
 					}
 				}

@@ -92,7 +92,7 @@ public class TimerControl : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		timeElapsed = new TimeSpan(0,0,0);
+		timeElapsed = TimeSpan.Zero;
 		decrementTime = new TimeSpan(0,10,0);
 		decrementAmount = 0;
 		
@@ -249,7 +249,7 @@ public class TimerControl : MonoBehaviour {
 			int lastDecrementAmount = this.decrementAmount;
 			//every 10 mins a player is forced to vote
 			//figure out how long that is in miliseconds
-			if(decrementTime > new TimeSpan(0,0,0)) {
+			if(decrementTime > TimeSpan.Zero) {
 				// Whole intervals elapsed, truncated; e.g. 25 minutes with a 10 minute interval
 				// gives 2.
 				this.decrementAmount = (int)((timeElapsed.TotalMilliseconds / decrementTime.TotalMilliseconds)  );
@@ -369,7 +369,7 @@ public class TimerControl : MonoBehaviour {
 		
 		// Clamp to zero, e.g. 0:20 minus 0:30 becomes 0:00, which turns decrementing off.
 		if(decrementTime.TotalMilliseconds < 0) {
-			decrementTime = new TimeSpan(0,0,0);
+			decrementTime = TimeSpan.Zero;
 		}
 		
 	} //end method definition
